@@ -15,7 +15,6 @@ namespace vs.com.dalbero.pdss.skytiger.etl
     using vs.com.dalbero.pdss.fesat.etl.itf;
     using Spring.Context;
     using Spring.Context.Support;
-    using Spring.Objects.Factory;
     using System.Data;
 
     /// <summary>

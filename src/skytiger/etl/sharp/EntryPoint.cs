@@ -8,7 +8,6 @@ namespace vs.com.dalbero.pdss.skytiger.etl.sharp
     using vs.com.dalbero.easbg.easbu.dci.ped.impl;
     using vs.com.dalbero.easbg.easbu.dci.ped.itf;
     using vs.com.dalbero.easbg.easbu.dci.ped.util;
-    using vs.com.dalbero.easbg.easbu.dci.ped.piattr;
     using vs.com.dalbero.pdss.skytiger.etl.sharp.itf;
     using vs.com.dalbero.pdss.skytiger.etl.util;
     using vs.com.dalbero.gdsbg.easbu.dci.ped.itf;

@@ -4,11 +4,8 @@ namespace vs.com.dalbero.pdss.skytiger.etl.util
     using vs.com.dalbero.easbg.easbu.dci.ped.util;
     using vs.com.dalbero.gdsbg.easbu.dci.ped.itf;
     using vs.com.dalbero.gdsbg.easbu.dci.ped.helper;
-    using vs.com.dalbero.easbg.easbu.dci.ped.itf.extend;
-    using vs.com.dalbero.pdss.ddsapp.utils;
     using Spring.Context;
     using Spring.Context.Support;
-    using Spring.Objects.Factory;
     using vs.com.dalbero.easbg.easbu.dci.ped.db;
 
     /// <summary>

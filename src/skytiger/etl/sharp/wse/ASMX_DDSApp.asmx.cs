@@ -8,10 +8,8 @@ namespace vs.com.dalbero.pdss.skytiger.etl.sharp.wse
 	using System.Xml.Serialization;  
 	using vs.com.dalbero.easbg.easbu.dci.ped.itf;
 	using vs.com.dalbero.easbg.easbu.dci.ped.wse;
-	using vs.com.dalbero.easbg.easbu.dci.wse.SessionManage;
 	using vs.com.dalbero.easbg.easbu.dci.ped.util;
     using vs.com.dalbero.easbg.easbu.dci.wse;
-    using vs.com.dalbero.easbu.dci.ped.db;
     using vs.com.dalbero.pdss.skytiger.etl.sharp.itf;
     using vs.com.dalbero.pdss.skytiger.etl.util;
     using Spring.Context;

@@ -1,0 +1,102 @@
+namespace vs.com.dalbero.pdss.skytiger.etl.tests
+{
+    using System;
+    using System.Configuration;
+    using System.Data;
+    using System.Diagnostics;
+    using System.IO;
+    using System.Threading;
+    using Npgsql;
+    using OfficeOpenXml;
+    using Spring.Context.Support;
+    using vs.com.dalbero.easbg.easbu.dci.ped.util;
+    using vs.com.dalbero.pdss.skytiger.etl.sharp;
+    using Xunit;
+
+    /// <summary>
+    /// What the tests share: workbooks written under ./data/input, a load that waits for the end
+    /// line that each area's work item writes to the console, and the rows of dbo.CSDetail.
+    /// </summary>
+    internal static class Import
+    {
+        private static readonly StringWriter s_swOut = new StringWriter();
+        private static readonly TextWriter s_twOut = TextWriter.Synchronized(s_swOut);
+
+        static Import()
+        {
+            Console.SetOut(s_twOut);
+            if (Directory.Exists("./data"))
+                Directory.Delete("./data", true);
+            Directory.CreateDirectory("./data/input");
+            using (var conn = connect())
+                new NpgsqlCommand("delete from dbo.CSDetail", conn).ExecuteNonQuery();
+        }
+
+        public static EntryPoint App
+        {
+            get
+            {
+                return ContextRegistry.GetContext().GetObject("SkyTiger_SHARP_CSImportApp",
+                    new object[] { new DCIConfiguration(), new DCILog() }) as EntryPoint;
+            }
+        }
+
+        //===========================================================================
+        public static void writeSheet(string sFileName, string sSheetName, params string[][] szRow)
+        {
+            using (var xlPackage = new ExcelPackage(new FileInfo(sFileName)))
+            {
+                var oSheet = xlPackage.Workbook.Worksheets.Add(sSheetName);
+                for (int ri = 0; ri < szRow.Length; ri++)
+                    for (int i = 0; i < szRow[ri].Length; i++)
+                        oSheet.Cells[ri + 1, i + 1].Value = szRow[ri][i];
+                xlPackage.Save();
+            }
+        }
+
+        //===========================================================================
+        public static string load(string sSourceAreaNameList, int IsDataForFixing)
+        {
+            int Start = output().Length;
+            Assert.Equal(1, App.executeWorkItem_loadRawData("test", sSourceAreaNameList, IsDataForFixing));
+
+            var sw = Stopwatch.StartNew();
+            while (true)
+            {
+                string sOut = output().Substring(Start);
+                if (Array.TrueForAll(sSourceAreaNameList.Split(','),
+                    sArea => sOut.Contains("source DDS_SHARP_CS_" + sArea + " is updated")))
+                    return sOut;
+                if (sw.Elapsed.TotalSeconds > 60)
+                    throw new TimeoutException(sOut);
+                Thread.Sleep(100);
+            }
+        }
+
+        private static string output()
+        {
+            lock (s_twOut)
+            {
+                return s_swOut.ToString();
+            }
+        }
+
+        //===========================================================================
+        public static DataTable select(string sSQL)
+        {
+            using (var conn = connect())
+            {
+                var dt = new DataTable();
+                new NpgsqlDataAdapter(sSQL, conn).Fill(dt);
+                return dt;
+            }
+        }
+
+        private static NpgsqlConnection connect()
+        {
+            var conn = new NpgsqlConnection(ConfigurationManager.ConnectionStrings["Default"].ConnectionString);
+            conn.Open();
+            return conn;
+        }
+    }
+}
