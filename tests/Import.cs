@@ -8,13 +8,13 @@ namespace vs.com.dalbero.pdss.skytiger.etl.tests
     using System.Threading;
     using Npgsql;
     using OfficeOpenXml;
-    using Spring.Context.Support;
-    using vs.com.dalbero.easbg.easbu.dci.ped.util;
-    using vs.com.dalbero.pdss.skytiger.etl.sharp;
+    using vs.com.dalbero.easbg.easbu.dci.wse;
+    using vs.com.dalbero.pdss.skytiger.etl.sharp.wse;
     using Xunit;
 
     /// <summary>
-    /// What the tests share: workbooks written under ./data/input, a load that waits for the end
+    /// What the tests share: the application as the host's start-up code starts it, workbooks
+    /// written under ./data/input, a load through the web service facade that waits for the end
     /// line that each area's work item writes to the console, and the rows of dbo.CSDetail.
     /// </summary>
     internal static class Import
@@ -22,23 +22,17 @@ namespace vs.com.dalbero.pdss.skytiger.etl.tests
         private static readonly StringWriter s_swOut = new StringWriter();
         private static readonly TextWriter s_twOut = TextWriter.Synchronized(s_swOut);
 
+        public static readonly HttpListenerWrapper Host = new HttpListenerWrapper();
+
         static Import()
         {
             Console.SetOut(s_twOut);
+            Host.startApp();
             if (Directory.Exists("./data"))
                 Directory.Delete("./data", true);
             Directory.CreateDirectory("./data/input");
             using (var conn = connect())
                 new NpgsqlCommand("delete from dbo.CSDetail", conn).ExecuteNonQuery();
-        }
-
-        public static EntryPoint App
-        {
-            get
-            {
-                return ContextRegistry.GetContext().GetObject("SkyTiger_SHARP_CSImportApp",
-                    new object[] { new DCIConfiguration(), new DCILog() }) as EntryPoint;
-            }
         }
 
         //===========================================================================
@@ -58,7 +52,7 @@ namespace vs.com.dalbero.pdss.skytiger.etl.tests
         public static string load(string sSourceAreaNameList, int IsDataForFixing)
         {
             int Start = output().Length;
-            Assert.Equal(1, App.executeWorkItem_loadRawData("test", sSourceAreaNameList, IsDataForFixing));
+            Assert.Equal(1, new ASMX_ISkyTiger_SHARP_CSImport().executeWorkItem_loadRawData("test", sSourceAreaNameList, IsDataForFixing));
 
             var sw = Stopwatch.StartNew();
             while (true)
@@ -73,7 +67,7 @@ namespace vs.com.dalbero.pdss.skytiger.etl.tests
             }
         }
 
-        private static string output()
+        public static string output()
         {
             lock (s_twOut)
             {

@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" Class="vs.com.dalbero.pdss.skytiger.etl.sharp.wse.ASMX_ISkyTiger_SHARP_CSImport" %>
