@@ -86,6 +86,12 @@ namespace vs.com.dalbero.pdss.skytiger.etl.tests
             }
         }
 
+        public static string[] keys(string sPrefix)
+        {
+            var dt = select(String.Format("select 单据编号 from dbo.CSDetail where 单据编号 like '{0}%' order by 单据编号", sPrefix));
+            return Array.ConvertAll(dt.Select(), dr => (string)dr[0]);
+        }
+
         private static NpgsqlConnection connect()
         {
             var conn = new NpgsqlConnection(ConfigurationManager.ConnectionStrings["Default"].ConnectionString);

@@ -71,9 +71,9 @@ namespace vs.com.dalbero.pdss.skytiger.etl.tests
             Import.writeSheet(sFileName, "Fixing", new[] { "单据编号" }, new[] { "F-Fixing" });
 
             Import.load("Flag", 0);
-            Assert.Equal(new object[] { "F-Import" }, Import.select("select 单据编号 from dbo.CSDetail where 单据编号 like 'F-%'").Rows.Cast<DataRow>().Select(dr => dr[0]));
+            Assert.Equal(new[] { "F-Import" }, Import.keys("F-"));
             Import.load("Flag", 1);
-            Assert.Equal(new object[] { "F-Fixing", "F-Import" }, Import.select("select 单据编号 from dbo.CSDetail where 单据编号 like 'F-%' order by 1").Rows.Cast<DataRow>().Select(dr => dr[0]));
+            Assert.Equal(new[] { "F-Fixing", "F-Import" }, Import.keys("F-"));
         }
 
         [Fact]
@@ -85,7 +85,7 @@ namespace vs.com.dalbero.pdss.skytiger.etl.tests
 
             string sOut = Import.load("x/../../Outside,Missing,Other", 0);
 
-            Assert.Equal(new object[] { "E-Other" }, Import.select("select 单据编号 from dbo.CSDetail where 单据编号 like 'E-%'").Rows.Cast<DataRow>().Select(dr => dr[0]));
+            Assert.Equal(new[] { "E-Other" }, Import.keys("E-"));
             Assert.Contains("ERR: file is outside the input folder: filename = ./data/input/DDS_SHARP_CS_x/../../Outside.xlsx", sOut);
             Assert.Contains("source DDS_SHARP_CS_x/../../Outside is updated to MGSB: read-num = 0,", sOut);
             Assert.Contains("source DDS_SHARP_CS_Missing is updated to MGSB: read-num = 0, insert-num = 0,", sOut);
