@@ -42,16 +42,16 @@ namespace vs.com.dalbero.pdss.skytiger.etl
             m_esst = esst;
             m_IsDataForFixing = IsDataForFixing;
             m_sDBName = DDSHelper.DBName;
-            string sSrcName = Enum.GetName(typeof(RAW_DATA_SOURCE_TYPE), esst).ToString();
+            string sSrcName = Enum.GetName(typeof(RAW_DATA_SOURCE_TYPE), esst);
             m_sSourceAreaName = sSourceAreaName;
             m_sSourceName = String.Format("{0}_{1}_{2}", m_sDBName, sSrcName, m_sSourceAreaName);
 
             //init for DB Result insert
-            var idi = ContextRegistry.GetContext();
+            var ctx = ContextRegistry.GetContext();
             // The connection info comes from the "Default" entry of the connection map, so every
             // area writes to the same database.
             var DBConnInfo = DDSHelper.IDCIConfiguration.DBConnInfoMap["Default"] as DCIDBConnInfo;
-            m_idcidba = (idi as IApplicationContext).GetObject("IDCIDBAccess", new Object[] { DBConnInfo }) as IDCIDBAccess;
+            m_idcidba = ctx.GetObject("IDCIDBAccess", new Object[] { DBConnInfo }) as IDCIDBAccess;
             // The parameters are declared once here and only their values change per row, so their
             // names must match the placeholders in the insert text exactly.
             m_idcidba.clearParameters();
@@ -93,7 +93,6 @@ insert into dbo.CSDetail(单据编号,客户姓名,客户电话,客户地址,购
 
             TimeSpan tp2 = Process.GetCurrentProcess().TotalProcessorTime;
             double f = tp2.Subtract(tp1).TotalMilliseconds;
-            tp1 = tp2;
             // The placeholders are out of order on purpose: {3} is the insert count and {2} is the
             // seconds.
             Console.WriteLine("WorkItem_ReadRawDataAndInsertDB\\Perform(): source {0} is updated to MGSB: read-num = {1}, insert-num = {3}, time-cost = {2}(sec)", m_sSourceName, m_TotalReadCou, f / 1000.0, m_TotalInsertCou );
