@@ -20,8 +20,6 @@ namespace vs.com.dalbero.pdss.skytiger.etl.util
             DataTable dtSchema,
             Action<DataRow> actdr)     // 成功后预设调用
         {
-            FileInfo f = new FileInfo(sFilename);
-
             using (FileStream stream = new FileStream(sFilename, FileMode.Open, FileAccess.Read))
             {
                 using (ExcelPackage xlPackage = new ExcelPackage(stream))
@@ -34,9 +32,7 @@ namespace vs.com.dalbero.pdss.skytiger.etl.util
 
                         // Dimension is null on an empty sheet, so this throws there.
                         int FN_Max = oSheet.Dimension.End.Column;
-                        int FN_Min = oSheet.Dimension.Start.Column;
                         int RN_Max = oSheet.Dimension.End.Row;
-                        int RN_Min = oSheet.Dimension.Start.Row;
 
                         // Columns are indexed from A, not from Dimension.Start, so the arrays
                         // cover columns 1..End.Column.
