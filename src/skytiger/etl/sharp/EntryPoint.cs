@@ -40,7 +40,7 @@ namespace vs.com.dalbero.pdss.skytiger.etl.sharp
             m_wq = new WorkQueue();
             // The limit is parsed as Int16, so a config value above 32767 or non-numeric throws
             // here and construction fails.
-            m_wq.SchRunCouLimit = (int)Int16.Parse( idcic.GlobalParamMap["workqueue.SchRunCouLimit"] as string );
+            m_wq.SchRunCouLimit = Int16.Parse( idcic.GlobalParamMap["workqueue.SchRunCouLimit"] as string );
             m_wq.ChangedWorkItemState += new ChangedWorkItemStateEventHandler(m_wq_ChangedWorkItemState);
             m_wq.WorkQueueException += new ResourceExceptionEventHandler(m_wq_WorkQueueException);
             m_wq.WorkItemException += new ResourceExceptionEventHandler(m_wq_WorkItemException);
@@ -66,9 +66,9 @@ namespace vs.com.dalbero.pdss.skytiger.etl.sharp
                 DDSHelper.IsDebug ? reea.Exception.StackTrace : "" );
         }
 
-        void m_wq_ChangedWorkItemState(object sender, ChangedWorkItemStateEventArgs reea)
+        void m_wq_ChangedWorkItemState(object sender, ChangedWorkItemStateEventArgs cwisea)
         {
-            Console.WriteLine("m_wq_ChangedWorkItemState(): called: pre-state = {0}, curr-state = {1}", reea.PreviousState, reea.WorkItem.State);
+            Console.WriteLine("m_wq_ChangedWorkItemState(): called: pre-state = {0}, curr-state = {1}", cwisea.PreviousState, cwisea.WorkItem.State);
         }
 
         //=========================================================================== 
@@ -86,7 +86,6 @@ namespace vs.com.dalbero.pdss.skytiger.etl.sharp
             System.Console.Out.WriteLine(System.Reflection.Assembly.GetExecutingAssembly().FullName + ": start() is called.");  
 
             //保持主线程运行
-            IApplicationContext ctx = ContextRegistry.GetContext();   
             // This blocks the calling thread until stop sets IsStopped, beating every 3 s; a
             // failed heartbeat is logged and the loop continues.
             while (!IsStopped)
@@ -98,7 +97,7 @@ namespace vs.com.dalbero.pdss.skytiger.etl.sharp
                 }
                 catch (Exception exp)
                 {
-                    log(5, "Intertimer_Tick(): DCIProcessLife.onHeartBeating(): is failed.\n" + exp);
+                    log((int)DCILogLevel.ERROR, "Intertimer_Tick(): DCIProcessLife.onHeartBeating(): is failed.\n" + exp);
                 }
                 #endregion
 
