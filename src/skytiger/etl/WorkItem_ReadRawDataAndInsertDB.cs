@@ -13,7 +13,6 @@ namespace vs.com.dalbero.pdss.skytiger.etl
     using vs.com.dalbero.gdsbg.easbu.dci.ped.itf;
     using vs.com.dalbero.pdss.skytiger.etl.util;
     using vs.com.dalbero.pdss.fesat.etl.itf;
-    using Spring.Context;
     using Spring.Context.Support;
     using System.Data;
 

@@ -3,8 +3,6 @@ namespace vs.com.dalbero.pdss.skytiger.etl.sharp
     using System;
     using System.Transactions;
     using System.Reflection;
-    using Spring.Context;
-    using Spring.Context.Support;
     using vs.com.dalbero.easbg.easbu.dci.ped.impl;
     using vs.com.dalbero.easbg.easbu.dci.ped.itf;
     using vs.com.dalbero.easbg.easbu.dci.ped.util;
