@@ -77,18 +77,21 @@ namespace vs.com.dalbero.pdss.skytiger.etl.tests
         }
 
         [Fact]
-        public void RefusesAPathOutsideTheInputFolderAndGoesOnPastAMissingWorkbook()
+        public void RefusesAPathOutsideTheInputFolderAndGoesOnPastAMissingWorkbookOrABlankSheet()
         {
             Directory.CreateDirectory("./data/input/DDS_SHARP_CS_x");
             Import.writeSheet("./data/Outside.xlsx", "Import", new[] { "单据编号" }, new[] { "E-Outside" });
+            Import.writeSheet("./data/input/DDS_SHARP_CS_Blank.xlsx", "Import");
             Import.writeSheet("./data/input/DDS_SHARP_CS_Other.xlsx", "Import", new[] { "单据编号" }, new[] { "E-Other" });
 
-            string sOut = Import.load("x/../../Outside,Missing,Other", 0);
+            string sOut = Import.load("x/../../Outside,Missing,Blank,Other", 0);
 
             Assert.Equal(new[] { "E-Other" }, Import.keys("E-"));
             Assert.Contains("ERR: file is outside the input folder: filename = ./data/input/DDS_SHARP_CS_x/../../Outside.xlsx", sOut);
             Assert.Contains("source DDS_SHARP_CS_x/../../Outside is updated to MGSB: read-num = 0,", sOut);
             Assert.Contains("source DDS_SHARP_CS_Missing is updated to MGSB: read-num = 0, insert-num = 0,", sOut);
+            // A blank sheet has no rows to read, and that is no error.
+            Assert.DoesNotContain("filename = ./data/input/DDS_SHARP_CS_Blank.xlsx", sOut);
         }
     }
 }

@@ -30,7 +30,9 @@ namespace vs.com.dalbero.pdss.skytiger.etl.util
                         if (!String.IsNullOrEmpty(sSheetName) && sSheetName != oSheet.Name)
                             continue;
 
-                        // Dimension is null on an empty sheet, so this throws there.
+                        // Dimension is null on an empty sheet, which has no rows to read.
+                        if (oSheet.Dimension == null)
+                            continue;
                         int FN_Max = oSheet.Dimension.End.Column;
                         int RN_Max = oSheet.Dimension.End.Row;
 
