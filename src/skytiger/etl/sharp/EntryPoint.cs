@@ -119,18 +119,25 @@ namespace vs.com.dalbero.pdss.skytiger.etl.sharp
             Console.WriteLine("EntryPoint\\executeWorkItem_loadRawData(): SOURCE_TYPE = {0}, sSourceAreaNameList = {1}", RAW_DATA_SOURCE_TYPE.SHARP_CS, sSourceAreaNameList);
 
             // The work items are queued on a pool thread, so the call returns 1 at once; errors in
-            // building items, such as a bad area path, never reach the caller.
+            // building items are logged there and never reach the caller.
             ThreadPool.QueueUserWorkItem( (oValue) =>
                 {
-                    //解析所有的 area，并为每个 area 單獨產生一個 workitem
-                    string[] szSourceAreaName = sSourceAreaNameList.Split(',');
-                    foreach (var sSourceAreaName in szSourceAreaName)
+                    try
                     {
-                        m_wq.Add(new WorkItem_ReadRawDataAndInsertDB(
-                            RAW_DATA_SOURCE_TYPE.SHARP_CS,
-                            sSourceAreaName,
-                            IsDataForFixing == 0 ? false : true ));
-                        Console.WriteLine("EntryPoint\\executeWorkItem_loadRawData(): work item is enqueued.");
+                        //解析所有的 area，并为每个 area 單獨產生一個 workitem
+                        string[] szSourceAreaName = sSourceAreaNameList.Split(',');
+                        foreach (var sSourceAreaName in szSourceAreaName)
+                        {
+                            m_wq.Add(new WorkItem_ReadRawDataAndInsertDB(
+                                RAW_DATA_SOURCE_TYPE.SHARP_CS,
+                                sSourceAreaName,
+                                IsDataForFixing == 0 ? false : true ));
+                            Console.WriteLine("EntryPoint\\executeWorkItem_loadRawData(): work item is enqueued.");
+                        }
+                    }
+                    catch (Exception exp)
+                    {
+                        log((int)DCILogLevel.ERROR, "executeWorkItem_loadRawData(): work item is failed.\n" + exp);
                     }
                 });
 
